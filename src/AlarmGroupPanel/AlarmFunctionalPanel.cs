@@ -238,6 +238,19 @@ namespace AlarmGroupPanel
 
         }
 
+        public override void NotificationLinkedDataHasChanged(object objectId, object newValue)
+        {
+            //bring the new value onto the panel's thread
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new NotificationLinkedDataHasChangedDelegate(this.ThreadSafeNotificationLinkedDataHasChanged), objectId, newValue);
+            }
+            else
+            {
+                this.ThreadSafeNotificationLinkedDataHasChanged(objectId, newValue);
+            }
+        }
+
         #endregion Virtual methods redefinition
         #region data management
         // retrieve A9 brick
