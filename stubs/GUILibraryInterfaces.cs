@@ -65,7 +65,7 @@ namespace GUILibraryInterfaces.Common.Factory
 
         public void UnRegisterLink(object objectId)
         {
-            Link link = this.links.Find(candidate => candidate.ObjectId.Equals(objectId));
+            Link link = this.Find(objectId);
             if (link != null)
             {
                 link.Attribute.ValueChanged -= link.Handler;
@@ -75,7 +75,13 @@ namespace GUILibraryInterfaces.Common.Factory
 
         public IAttribute GetLinkedAttribute(object objectId)
         {
-            return this.links.Find(candidate => candidate.ObjectId.Equals(objectId))?.Attribute;
+            return this.Find(objectId)?.Attribute;
+        }
+
+        // the link of an object id, found by Equals
+        private Link Find(object objectId)
+        {
+            return this.links.Find(candidate => candidate.ObjectId.Equals(objectId));
         }
 
         private class Link
