@@ -337,11 +337,11 @@ namespace AlarmGroupPanel
             if (cb != null)
             {
                 //get back the checkbox linked attribute from parent widget linker
-                IAttribute linkedCheckbox = this.Linker.GetLinkedAttribute(cb);
-                if (linkedCheckbox != null)
+                IAttribute linkedAttribute = this.Linker.GetLinkedAttribute(cb);
+                if (linkedAttribute != null)
                 {
                     //set the new value
-                    linkedCheckbox.ChangeFrom(sender, cb.CheckState == CheckState.Checked);
+                    linkedAttribute.ChangeFrom(sender, cb.CheckState == CheckState.Checked);
                 }
             }
 
@@ -350,11 +350,11 @@ namespace AlarmGroupPanel
         public bool LinkAlarmInterface(bool linkState)
         {
             bool functionCorrect = true;
-            bool functionGrScrCorrect = LinkAlarmInterface_Labels(linkState, AlarmGroup_GroupTrigger.GetParameters(), GroupLabels);
-            bool functionGrEtaCorrect = LinkAlarmInterface_Labels(linkState, AlarmGroup_ConditionTrigger.GetParameters(), conditionLabels);
+            bool functionGroupLabelsCorrect = LinkAlarmInterface_Labels(linkState, AlarmGroup_GroupTrigger.GetParameters(), GroupLabels);
+            bool functionConditionLabelsCorrect = LinkAlarmInterface_Labels(linkState, AlarmGroup_ConditionTrigger.GetParameters(), conditionLabels);
             bool functionCheckboxCorrect = LinkAlarmInterface_AllCheckboxes(linkState);
             //
-            if (functionGrScrCorrect && functionGrEtaCorrect && functionCheckboxCorrect)
+            if (functionGroupLabelsCorrect && functionConditionLabelsCorrect && functionCheckboxCorrect)
             {
                 functionCorrect = true;
             }
