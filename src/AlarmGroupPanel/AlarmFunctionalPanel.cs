@@ -287,25 +287,25 @@ namespace AlarmGroupPanel
                 nbAlarmConditions = AlarmGroup_ConditionTrigger.GetParameters().Count;
                 nbAlarmGroups = AlarmGroup_GroupTrigger.GetParameters().Count;
                 //Grid: labels for row names (01)
-                AlarmTableLayoutPanel.RowStyles[0].SizeType = SizeType.Absolute;
-                AlarmTableLayoutPanel.RowStyles[0].Height = 20;
+                AlarmTableLayoutPanel.RowStyles[_TABLE_FIRSTINDEX].SizeType = SizeType.Absolute;
+                AlarmTableLayoutPanel.RowStyles[_TABLE_FIRSTINDEX].Height = 20;
                 conditionLabels = new Label[nbAlarmConditions];
                 for (int i = 0; i < nbAlarmConditions; i++)
                 {
                     AlarmTableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 20));
                     conditionLabels[i] = new Label();
-                    this.AlarmTableLayoutPanel.Controls.Add(conditionLabels[i], 0, i + 1);
+                    this.AlarmTableLayoutPanel.Controls.Add(conditionLabels[i], _TABLE_FIRSTINDEX, i + 1);
                     conditionLabels[i].AutoSize = true;
                 }
-                AlarmTableLayoutPanel.ColumnStyles[0].SizeType = SizeType.Absolute;
-                AlarmTableLayoutPanel.ColumnStyles[0].Width = 200;
+                AlarmTableLayoutPanel.ColumnStyles[_TABLE_FIRSTINDEX].SizeType = SizeType.Absolute;
+                AlarmTableLayoutPanel.ColumnStyles[_TABLE_FIRSTINDEX].Width = 200;
                 // Grid : labels for column names (01)
                 GroupLabels = new Label[nbAlarmGroups];
                 for (int j = 0; j < nbAlarmGroups; j++)
                 {
                     AlarmTableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 100));
                     GroupLabels[j] = new Label();
-                    this.AlarmTableLayoutPanel.Controls.Add(GroupLabels[j], j + 1, 0);
+                    this.AlarmTableLayoutPanel.Controls.Add(GroupLabels[j], j + 1, _TABLE_FIRSTINDEX);
                     GroupLabels[j].AutoSize = true;
                     GroupLabels[j].Anchor = AnchorStyles.Top;
                 }
