@@ -456,8 +456,7 @@ namespace AlarmGroupPanel
                         switch (objectIdentifier.Property)
                         {
                             case Identifier.TypeOfProperty.TEXT://new text
-                                string text = newValue as string;
-                                linkedLabel.Text = text;
+                                linkedLabel.Text = newValue as string;
                                 break;
                             case Identifier.TypeOfProperty.COLOR_FG:
                                 bool activeColor = Convert.ToBoolean(newValue);
